@@ -16,6 +16,7 @@ public class ConfigManager
     public Dictionary<int, Level> levels = new Dictionary<int, Level>();
     private Dictionary<string, float> constants = new Dictionary<string, float>();
     private Dictionary<int, UserLevel> userLevel = new Dictionary<int, UserLevel>();
+    private List<EventItem> eventItems = new List<EventItem>();
 
     private List<string> configsForUpdate = new List<string>();
 
@@ -109,6 +110,7 @@ public class ConfigManager
         loadLevelsConfig();
         loadShopItems();
         loadOfferItems();
+        loadEventItems();
     }
 
     /// <summary>
@@ -142,6 +144,10 @@ public class ConfigManager
             else if (conf.Equals("Questions"))
             {
                 loadQuestionsConfig();
+            }
+            else if (conf.Equals("event_config"))
+            {
+                loadEventItems();
             }
             Debug.Log(conf);
         }
@@ -286,6 +292,33 @@ public class ConfigManager
             ul.experiense = (int)(long)ulDict["experiense"];
             ul.level_bonus = (string)ulDict["level_bonus"];
             userLevel.Add(ul.level, ul);
+        }
+    }
+
+    private void loadEventItems()
+    {
+        eventItems.Clear();
+        string json = getConfigStr("event_config");
+        if (json.Length < 1)
+        {
+            TextAsset textJ = (TextAsset)Resources.Load("Configs/event_config");
+            json = textJ.text;
+        }
+        Dictionary<string, object> dict = Json.Deserialize(json) as Dictionary<string, object>;
+        List<object> eventList = (List<object>)dict["events"];
+
+        foreach (object obi in eventList)
+        {
+            Dictionary<string, object> evDict = (Dictionary<string, object>)obi;
+            EventItem ei = new EventItem();
+            ei.setId((string)evDict["event_id"]);
+            ei.event_type = (string)evDict["event_type"];
+            ei.event_condition = (int)(long)evDict["event_condition"];
+            ei.event_duration = (int)(long)evDict["event_duration"];
+            ei.event_turn = (int)(long)evDict["event_turn"];
+            ei.event_icon = (string)evDict["event_icon"];
+            ei.event_gift = (string)evDict["event_gift"];
+            eventItems.Add(ei);
         }
     }
 
@@ -487,6 +520,19 @@ public class ConfigManager
             if (kvp.Value.item_id.Equals(type))
             {
                 items.Add(kvp.Value);
+            }
+        }
+        return items;
+    }
+
+    public List<EventItem> getEventItemsForType(string type)
+    {
+        List<EventItem> items = new List<EventItem>();
+        foreach (EventItem ei in eventItems)
+        {
+            if (ei.event_type.Equals(type))
+            {
+                items.Add(ei);
             }
         }
         return items;
