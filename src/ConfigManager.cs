@@ -87,9 +87,10 @@ public class ConfigManager
                 setConfigModifTime(configType, string.Format("{0:d/M/yyyy HH:mm:ss}", modifTime));
                 WebLoader.instanse.loadConfig(link, delegate (string configStr)
                 {
-                    // Only the raw string is stored here. Nothing is parsed until LoadConfigs or
-                    // ReloadNewConfigs runs the matching loader.
+                    // Only the raw string is stored here, and the name is queued. Nothing is parsed
+                    // until LoadConfigs or ReloadNewConfigs runs the matching loader.
                     setConfigStr(configType, configStr);
+                    configsForUpdate.Add(configType);
                     Analitycs.senEvent("Config_download_finished", "configType", configType);
                 });
             }

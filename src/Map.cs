@@ -83,7 +83,7 @@ public class Map : Window, IScrollDelegate {
         // Keys are 1-based level numbers, with 50 levels per page.
         foreach (var i in btns)
         {
-            i.Value.interactable = ((i.Key > _curentPage * 50) && (i.Key < (_curentPage + 1) * 50));
+            i.Value.interactable = ((i.Key > _curentPage * 50) && (i.Key <= (_curentPage + 1) * 50));
             i.Value.image.raycastTarget = i.Value.interactable;//ios : если убрать, не кликается событие старта уровня.
         }
         // Only the dot of the current page gets the "on" sprite.
@@ -308,6 +308,10 @@ public class Map : Window, IScrollDelegate {
             // Applies the saved result on top of the default group or stage styling set just
             // above.
             setInfoInBtn(levelNumber, lbButton);
+            if (ConfigManager.instance.levels[levelNumber].stage_timer > 0)
+            {
+                AddStageTimer(levelNumber, lb, ConfigManager.instance.levels[levelNumber].stage_timer);
+            }
         }
         lifeLabel.text = Localization.localize("str_lifes");
         studiedLabel.text=Localization.localize("str_learned");
@@ -447,8 +451,9 @@ public class Map : Window, IScrollDelegate {
         }
 
         int lastComplitedLevel = Saves.instance.getLastComplitedLevel();
-        // Refreshes only the chapter that holds the last completed level, 50 levels per chapter.
-        setChapterInfo(lastComplitedLevel/50);
+        // Refreshes only the chapter that holds the last completed level, 50 levels per chapter:
+        // levels 1-50 are chapter 0.
+        setChapterInfo((lastComplitedLevel - 1) / 50);
         Debug.Log("ENGFL Map::active 5");
         // Only the buttons near the last completed level are redrawn here. ContainsKey guards the
         // ends of the level range.

@@ -75,14 +75,13 @@ public class Scroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragHa
 				if (Mathf.Sign(pagesInertion[i].x) == Mathf.Sign(pagesInertion[i].y)){
 					float delta = pagesInertion[i].y * Time.deltaTime;
 					pagesInertion[i] = new Vector4(pagesInertion[i].x,pagesInertion[i].y -  pagesInertion[i].x* 0.8f* Time.deltaTime,pagesInertion[i].z,pagesInertion[i].w);
-					// Only currentPage moves, but the loop runs for every inertia entry, so a
-					// leftover speed on another page still scrolls the current one.
-					if (pages[currentPage].anchoredPosition.y + delta * scrollSpeedCoef.y < pageYShift){
-						delta = (pageYShift - pages[currentPage].anchoredPosition.y) /  scrollSpeedCoef.y;
-					} else if ((pages[currentPage].sizeDelta.y - viewPort.sizeDelta.y) - pages[currentPage].anchoredPosition.y - delta * scrollSpeedCoef.y < pageYShift){
-						delta = - (pageYShift + viewPort.sizeDelta.y + pages[currentPage].anchoredPosition.y - pages[currentPage].sizeDelta.y) / scrollSpeedCoef.y;
+					// Each inertia entry moves its own page.
+					if (pages[i].anchoredPosition.y + delta * scrollSpeedCoef.y < pageYShift){
+						delta = (pageYShift - pages[i].anchoredPosition.y) /  scrollSpeedCoef.y;
+					} else if ((pages[i].sizeDelta.y - viewPort.sizeDelta.y) - pages[i].anchoredPosition.y - delta * scrollSpeedCoef.y < pageYShift){
+						delta = - (pageYShift + viewPort.sizeDelta.y + pages[i].anchoredPosition.y - pages[i].sizeDelta.y) / scrollSpeedCoef.y;
 					}
-					pages[currentPage].anchoredPosition = new Vector2(pages[currentPage].anchoredPosition.x, pages[currentPage].anchoredPosition.y + delta * scrollSpeedCoef.y);
+					pages[i].anchoredPosition = new Vector2(pages[i].anchoredPosition.x, pages[i].anchoredPosition.y + delta * scrollSpeedCoef.y);
 				}
 			}
 		}
