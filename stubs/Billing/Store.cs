@@ -1,7 +1,9 @@
 // Stand-in for the app-store billing plugin (Store.instance). Built into the game's assembly, as
 // it names the game's purchase delegates. Nothing is paid: a purchase fails and a restore finds
-// nothing, unless a test has marked the product paid with MarkPaid.
+// nothing, unless a test has marked the product paid with MarkPaid. As the store's own, its
+// answers come on a later frame.
 using System.Collections.Generic;
+using UnityEngine;
 
 public class Store
 {
@@ -27,18 +29,37 @@ public class Store
 
     public void PayPack(string inappId, purchaseCompliteDelegate complete, purchaseErrorDelegate error)
     {
-        if (paid.Remove(inappId))
+        answerLater(delegate ()
         {
-            complete(inappId);
-        }
-        else
-        {
-            error();
-        }
+            if (paid.Remove(inappId))
+            {
+                complete(inappId);
+            }
+            else
+            {
+                error();
+            }
+        });
     }
 
     public void RestorePurchases(purchaseCompliteDelegate complete, purchaseErrorDelegate error, restoreEndDelegate end)
     {
-        end();
+        answerLater(delegate () { end(); });
+    }
+
+    private void answerLater(System.Action answer)
+    {
+        new GameObject("Store").AddComponent<StoreAnswer>().answer = answer;
+    }
+
+    private class StoreAnswer : MonoBehaviour
+    {
+        public System.Action answer;
+
+        void Update()
+        {
+            Destroy(gameObject);
+            answer();
+        }
     }
 }
