@@ -232,8 +232,8 @@ namespace UnityEngine {
             return sb.ToString();
         }
 
-        /// <summary>Writes the object's line and its children's; an object that shows nothing and has nothing
-        /// shown under it is left out.</summary>
+        /// <summary>Writes the object's line and its children's; a bare container with nothing shown under it is
+        /// left out.</summary>
         static void Print(Transform t, int depth, StringBuilder sb) {
             GameObject go = t.gameObject;
             StringBuilder line = new StringBuilder();
@@ -258,7 +258,7 @@ namespace UnityEngine {
                     Print(child, depth + 1, sb);
                 }
             }
-            if (line.Length > 0 || sb.Length > start || depth == 0) {
+            if (text != null || image != null || button != null || sb.Length > start || depth == 0) {
                 sb.Insert(start, new string(' ', depth * 2) + go.name + line + "\n");
             }
         }
