@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,7 +59,7 @@ public class LevelTests : GameTest {
         Assert.NotEqual(question, Text("questionText"));
         Click("hideTwoBtn");
         Assert.Equal("2", Text("hideTwoCountLabel"));
-        Assert.Equal(2, Host.PrintScreen().Split("variantBtns").Length - 1);
+        Assert.Equal(2, new[] { 0, 1, 2, 3 }.Count(i => Shown("variantBtns" + i)));
         Assert.False(Host.Click("hideTwoBtn"));
         Answer(true);
         Click("nextBtn");
