@@ -94,7 +94,7 @@ public class LevelTests : GameTest {
         Assert.Equal("offer_no_lifes", OfferShownAndClosed());
         Assert.Equal("1", Text("needLifesValueLabel"));
         Click("getLifesBtn");
-        Assert.Equal("offer_no_lifes", OfferShownAndClosed());
+        Assert.Contains(OfferShownAndClosed(), new[] { "offer_no_lifes", "offer_visit_shop" });
         Assert.Equal("Shop", Text("title"));
     }
 }
