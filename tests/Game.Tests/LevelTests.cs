@@ -10,6 +10,7 @@ public class LevelTests : GameTest {
         PlayLevel(1);
         Assert.Equal("+20", Text("expValueLabel"));
         Assert.True(Saves.instance.getLevelComplited(1));
+        Assert.Equal(new[] { 0 }, Saves.instance.getLevelProgress(1));
         Assert.Equal(20, Saves.instance.getExperiense());
         BackToMap();
         Click("item1");

@@ -59,5 +59,6 @@ public class MapTests : GameTest {
         Assert.True(scroll.getPagePosition(0).y > 150);
         Assert.Equal(0f, scroll.getPagePosition(1).y);
         Click("item50");
+        Assert.Equal("3", Text("levelNumber"));
     }
 }
