@@ -84,7 +84,7 @@ public class ConfigManager
                 Analitycs.senEvent("Config_download_started", "configType", configType);
                 // The new time is stored before the download finishes. If the download never calls
                 // back, later checks treat this version as already fetched.
-                setConfigModifTime(configType, string.Format("{0:d/M/yyyy HH:mm:ss}", modifTime));
+                setConfigModifTime(configType, string.Format(CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", modifTime));
                 WebLoader.instanse.loadConfig(link, delegate (string configStr)
                 {
                     // Only the raw string is stored here, and the name is queued. Nothing is parsed
@@ -968,9 +968,8 @@ public class EventItem
 
         eiDict.Add("event_id", event_id);
         eiDict.Add("newEvent", newEvent);
-        // Formatting uses the current culture while parsing uses InvariantCulture. The two must
-        // produce the same text for a restore to succeed.
-        eiDict.Add("startTime", string.Format("{0:d/M/yyyy HH:mm:ss}", startTime));
+        // Written with InvariantCulture, as fromDictForSave parses it.
+        eiDict.Add("startTime", string.Format(CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", startTime));
         eiDict.Add("levelNumber1", (long)levelNumbers[0]);
         eiDict.Add("levelNumber2", (long)levelNumbers[1]);
         eiDict.Add("levelNumber3", (long)levelNumbers[2]);

@@ -211,7 +211,7 @@ public class Saves  {
     public void setLastLevelCompliteTime(int levelNumber)
     {
         string name = "LastLevelCompliteTime_" + levelNumber;
-        string timeDate = System.String.Format("{0:d/M/yyyy HH:mm:ss}", DateTime.UtcNow);
+        string timeDate = System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", DateTime.UtcNow);
         if (instance.userInfo.ContainsKey(name))
         {
             instance.userInfo[name] = timeDate;
@@ -236,7 +236,7 @@ public class Saves  {
     public void setGetLifeTime(DateTime time)
     {
         string name = "GetLifeTime";
-        string timeDate = System.String.Format("{0:d/M/yyyy HH:mm:ss}", time);
+        string timeDate = System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", time);
         if (instance.userInfo.ContainsKey(name))
         {
             instance.userInfo[name] = timeDate;

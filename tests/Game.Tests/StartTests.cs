@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -28,6 +29,23 @@ public class StartTests : GameTest {
         Host.Frame();
         Assert.True(Shown("Map"));
         Assert.Equal(2, Saves.instance.getSessionNumber());
+    }
+
+    [Fact]
+    public void ASaveWrittenUnderACultureWithAnotherDateSeparatorIsRestored() {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo dotted = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        dotted.DateTimeFormat.DateSeparator = ".";
+        CultureInfo.CurrentCulture = dotted;
+        try {
+            Start();
+            Host.Quit();
+            Start();
+            Assert.Empty(Host.Errors);
+            Assert.True(Shown("Map"));
+        } finally {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
