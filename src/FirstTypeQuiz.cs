@@ -265,8 +265,9 @@ public class FirstTypeQuiz : QuizWin
         Saves.instance.addShopItem(Saves.instance.getShopItems()["item_tip_refresh"], -1);
         setTipsState();
         isUsedHint = true;
-        // Loads a different question into the same window; hint state and disabled buttons carry
-        // over.
+        // Loads a different question into the same window; hint state carries over, and the answers
+        // hidden by "Hide two" are shown again for the new question.
+        for (int i = 0; i < variantBtns.Length; i++) variantBtns[i].gameObject.SetActive(true);
         SetQuestion(QuestionSireesManager.instance.getQuestion(1));
         SoundManager.instanse.clickSound();
     }

@@ -75,6 +75,15 @@ public class LevelTests : GameTest {
     }
 
     [Fact]
+    public void ChangeAfterHideTwoShowsEveryAnswerOfTheNewQuestion() {
+        Start();
+        Click("item0");
+        Click("hideTwoBtn");
+        Click("refrashBtn");
+        Assert.Equal(4, new[] { 0, 1, 2, 3 }.Count(i => Shown("variantBtns" + i)));
+    }
+
+    [Fact]
     public void EnoughExperienceRaisesTheUserLevelWithItsBonus() {
         Start();
         PlayLevel(1);
