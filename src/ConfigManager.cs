@@ -72,8 +72,8 @@ public class ConfigManager
     {
         SocialManager.instance.updateConfig(confName, delegate (string configType, DateTime modifTime, string link)
         {
-            // The saved time is parsed with the same "d/M/yyyy HH:mm:ss" pattern that line 75
-            // writes and that the default in getConfigModifTime uses. If any of the three changes
+            // The saved time is parsed with the same "d/M/yyyy HH:mm:ss" pattern that the download
+            // below writes and that the default in getConfigModifTime uses. If any of the three changes
             // alone, ParseExact throws inside the callback.
             DateTime savedDate = DateTime.ParseExact(getConfigModifTime(configType), "d/M/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             int result = DateTime.Compare(modifTime, savedDate);
@@ -82,13 +82,12 @@ public class ConfigManager
             if (result > 0)
             {
                 Analitycs.senEvent("Config_download_started", "configType", configType);
-                // The new time is stored before the download finishes. If the download never calls
-                // back, later checks treat this version as already fetched.
-                setConfigModifTime(configType, string.Format(CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", modifTime));
                 WebLoader.instanse.loadConfig(link, delegate (string configStr)
                 {
-                    // Only the raw string is stored here, and the name is queued. Nothing is parsed
-                    // until LoadConfigs or ReloadNewConfigs runs the matching loader.
+                    // Only the raw string is stored here, with its time once it has arrived, and the
+                    // name is queued. Nothing is parsed until LoadConfigs or ReloadNewConfigs runs the
+                    // matching loader.
+                    setConfigModifTime(configType, string.Format(CultureInfo.InvariantCulture, "{0:d/M/yyyy HH:mm:ss}", modifTime));
                     setConfigStr(configType, configStr);
                     configsForUpdate.Add(configType);
                     Analitycs.senEvent("Config_download_finished", "configType", configType);

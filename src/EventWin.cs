@@ -92,6 +92,8 @@ public class EventWin : Window {
 
 	public void levelClicked(int n){
 		SoundManager.instanse.clickSound();
+		// With the time up, or no mission, there is no level to start.
+		if (eventItem == null) return;
 		// This window is popped first so that the current window is the map to start the level on.
 		WinManager.instance.PullWin();
 		WinManager.instance.getCurreintWin().GetComponent<Map>().LevelStartClick(eventItem.levelNumbers[n]);
@@ -99,6 +101,7 @@ public class EventWin : Window {
 
 	public void giftInfo(){
 		SoundManager.instanse.clickSound();
+		if (eventItem == null) return;
 		WinManager.instance.PushWin(WinType.WinTypeOffer, 0f).GetComponent<OfferWin>().setOffer(eventItem.event_gift, false);
 	}
 }

@@ -22,6 +22,7 @@ public class ResultWin : Window {
 	public Text okLabel;
 
 	private QuestionSireesManager.SessionInfo si;
+	private bool isVideoWatched = false;
 
 	public override void Start () {
 		base.Start ();
@@ -56,12 +57,14 @@ public class ResultWin : Window {
 	}
 
 	public void WatchVideo(){
+		if (isVideoWatched) return;
 		Analitycs.senEvent ("rewardedVideoZone_tap", string.Empty, string.Empty);
 		if (Advertisement.IsReady ("rewardedVideo")) {			
 			Advertisement.Show ("rewardedVideo", new ShowOptions { resultCallback = result => {
 				if (result == ShowResult.Finished) {
 					// The reward adds the session's delta a second time, so the label shows
-					// double. Note that nothing here stops the video from being watched again.
+					// double. It is given once: a second tap does nothing.
+					isVideoWatched = true;
 					bool levelUp = Saves.instance.addExperiense (si.experiensDelta);
 					expValueLabel.text = "+" + (si.experiensDelta * 2).ToString ();
 					experiensFiller.fillAmount = (float)Saves.instance.getExperiense () / (float)ConfigManager.getExperienseForLevel (Saves.instance.getLevel () + 1);

@@ -641,7 +641,7 @@ public class Saves  {
         bool userLevelUp = false;
         while (getExperiense() >= ConfigManager.getExperienseForLevel(getLevel() + 1))
         {
-            userInfo[name] = (long)0;
+            userInfo[name] = (long)(getExperiense() - ConfigManager.getExperienseForLevel(getLevel() + 1));
             addLevel(1);
             UserLevel lvlInfo = ConfigManager.getInfoForLevel(getLevel());
             userLevelUp = true;

@@ -181,9 +181,9 @@ public class Scroll : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragHa
 	public void OnEndDrag(PointerEventData eventData){
 		_startDrag = false;
 		Vector2 direction = eventData.position - _startPosition;
-		// Swipes shorter than 5% of the view width change no page. _startDrag is still cleared, so
-		// the snap back still runs.
-		if (direction.magnitude < realScreenSize.x * 0.05)
+		// Swipes shorter than 5% of the view width change no page, both in pointer pixels. _startDrag
+		// is still cleared, so the snap back still runs.
+		if (direction.magnitude < Screen.width * 0.05)
 			return;
 		if (scrollDir == 2) {
 			if (currentPage > 0 && direction.x > 0){

@@ -39,6 +39,14 @@ public class SocialManager {
     {
         return PlayerPrefs.GetString("PlayerName", string.Empty);
     }
+    public void setPlayerPassword(string newPlayerPassword){
+        PlayerPrefs.SetString("PlayerPassword", newPlayerPassword);
+    }
+    // A player registered before passwords were kept has none saved and was registered with "1".
+    public string getPlayerPassword()
+    {
+        return PlayerPrefs.GetString("PlayerPassword", "1");
+    }
 
     void GameSparksAvailable(bool f)
     {
@@ -46,15 +54,19 @@ public class SocialManager {
         {
             UnityEngine.Debug.Log("=============================  GameSparksAvailable  =========================");
             if (getPlayerName().Length<1){
-                setPlayerName("Player-" + Utils.getRandomStr(6));
-                new RegistrationRequest().SetDisplayName(getPlayerName()).SetUserName(getPlayerName()).SetPassword("1").Send((response) => {
+                // The name and password are kept only once registered, so a failed registration is tried again.
+                string newPlayerName = "Player-" + Utils.getRandomStr(6);
+                string newPlayerPassword = Utils.getRandomStr(16);
+                new RegistrationRequest().SetDisplayName(newPlayerName).SetUserName(newPlayerName).SetPassword(newPlayerPassword).Send((response) => {
                     if (response.HasErrors)
                     {
                         Debug.Log("GameSparksLogin error " + response.Errors.JSON);
                     }
                     else
                     {
-                        new AuthenticationRequest().SetUserName(getPlayerName()).SetPassword("1").Send((_response) => {
+                        setPlayerName(newPlayerName);
+                        setPlayerPassword(newPlayerPassword);
+                        new AuthenticationRequest().SetUserName(getPlayerName()).SetPassword(getPlayerPassword()).Send((_response) => {
                             if (_response.HasErrors)
                             {
                                 Debug.Log("GameSparksLogin error " + _response.Errors.JSON);
@@ -69,7 +81,7 @@ public class SocialManager {
             }
             else if (!GS.Authenticated)
             {
-                new AuthenticationRequest().SetUserName(getPlayerName()).SetPassword("1").Send((_response) => {
+                new AuthenticationRequest().SetUserName(getPlayerName()).SetPassword(getPlayerPassword()).Send((_response) => {
                     if (_response.HasErrors)
                     {
                         Debug.Log("GameSparksLogin error " + _response.Errors.JSON);

@@ -21,11 +21,12 @@ public class SplashScreen : MonoBehaviour {
         } else {
             gameName.sprite = enLogo;
         }
-        // With a save present the game starts at once. Otherwise a loading label shows until
-        // Update starts the game after 2 seconds.
+        // With a save present the game starts at once, and Update is switched off. Otherwise a
+        // loading label shows until Update starts the game after 2 seconds.
         if (Saves.isSaveCreated()) {
             LoadAppMediator.instance.StartGame();
             loadingLabel.gameObject.SetActive(false);
+            enabled = false;
         } else {
             loadingLabel.text = Localization.localize("str_loading");
         }

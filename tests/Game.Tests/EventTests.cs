@@ -30,6 +30,22 @@ public class EventTests : GameTest {
     }
 
     [Fact]
+    public void OnceTheMissionsTimeIsUpItsWindowStartsNoLevelAndOpensNoGift() {
+        Start();
+        EventItem mission = Saves.instance.getCurrentEventInfoForType("task_event");
+        mission.startTime = DateTime.UtcNow.AddMinutes(-mission.event_duration).AddSeconds(1);
+        Saves.instance.ChangeEventInfo(mission.toDictForSave());
+        Click("eventImg");
+        System.Threading.Thread.Sleep(1100);
+        Host.Frame();
+        Assert.Equal("Time is up", Text("endsAfterLabel"));
+        Click("levelImg1");
+        Click("giftImg");
+        Assert.True(Shown("EventWin"));
+        Assert.False(Shown("OfferWin"));
+    }
+
+    [Fact]
     public void AnEndedMissionIsFollowedByTheNextByTurnAfterItsAppearTime() {
         Start();
         EventItem mission = Saves.instance.getCurrentEventInfoForType("task_event");

@@ -18,6 +18,19 @@ public class LevelTests : GameTest {
     }
 
     [Fact]
+    public void TheVideoDoublesTheExperienceOfALevelOnce() {
+        Start();
+        PlayLevel(1);
+        Click("watchVideoBtn");
+        Click("okBtn");
+        Assert.Equal("+40", Text("expValueLabel"));
+        int experience = Saves.instance.getExperiense();
+        Click("watchVideoBtn");
+        Assert.Equal(experience, Saves.instance.getExperiense());
+        Assert.Equal(2, Saves.instance.getLevel());
+    }
+
+    [Fact]
     public void AWrongAnswerCostsALifeAndTheStageFailOfferOpensOnceOverTheMap() {
         Start();
         Click("item0");

@@ -128,5 +128,9 @@ public class StartTests : GameTest {
         Host.Resume();
         Click("item0");
         Assert.Equal("1/3", Text("progressLabel"));
+        Assert.NotEqual("1", System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(server, "players.json"))).RootElement[0].GetProperty("Password").GetString());
+        Host.Quit();
+        Start();
+        Assert.True(GameSparks.Core.GS.Authenticated);
     }
 }
