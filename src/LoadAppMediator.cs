@@ -19,7 +19,7 @@ public class LoadAppMediator : MonoBehaviour {
     }
 
     /// <summary>
-    /// SplashScreen can call this twice; only the first call starts the game.
+    /// Only the first call starts the game.
     /// </summary>
     public void StartGame() {
         if (isStarted) {
