@@ -671,26 +671,26 @@ public class ConfigManager
 
     public static int getTaskEventFirstApearTime()
     {
-        return (int)(long)instance.constants["task_event_first_apear_time"];
+        return (int)instance.constants["task_event_first_apear_time"];
     }
 
     public static int getBuffEventFirstApearTime()
     {
-        return (int)(long)instance.constants["buff_event_first_apear_time"];
+        return (int)instance.constants["buff_event_first_apear_time"];
     }
 
     public static int getTaskEventApearTime()
     {
         if (!instance.constants.ContainsKey("task_event_apear_time"))
             return 1440; //1 day, if it isn't in config
-        return (int)(long)instance.constants["task_event_apear_time"];
+        return (int)instance.constants["task_event_apear_time"];
     }
 
     public static int getBuffEventApearTime()
     {
         if (!instance.constants.ContainsKey("buff_event_apear_time"))
             return 1440; //1 day, if it isn't in config
-        return (int)(long)instance.constants["buff_event_apear_time"];
+        return (int)instance.constants["buff_event_apear_time"];
     }
 
     public static int rightAnswersToLearn()
@@ -699,28 +699,28 @@ public class ConfigManager
         // below.
         if (!instance.constants.ContainsKey("right_answers_to_learn"))
             return 3;
-        return (int)(long)instance.constants["right_answers_to_learn"];
+        return (int)instance.constants["right_answers_to_learn"];
     }
 
     public static int tipHideTwoStartCount()
     {
         if (!instance.constants.ContainsKey("tip_hide_two_start_count"))
             return 3;
-        return (int)(long)instance.constants["tip_hide_two_start_count"];
+        return (int)instance.constants["tip_hide_two_start_count"];
     }
 
     public static int tipRefreshStartCount()
     {
         if (!instance.constants.ContainsKey("tip_refresh_start_count"))
             return 3;
-        return (int)(long)instance.constants["tip_refresh_start_count"];
+        return (int)instance.constants["tip_refresh_start_count"];
     }
 
     public static int tipSkipStartCount()
     {
         if (!instance.constants.ContainsKey("tip_skip_start_count"))
             return 3;
-        return (int)(long)instance.constants["tip_skip_start_count"];
+        return (int)instance.constants["tip_skip_start_count"];
     }
     #endregion
 }
