@@ -207,7 +207,7 @@ public class Map : Window, IScrollDelegate {
         countLearned += Saves.instance.getCountLearnedQuestionsWithDif(4 +5*chNum);
         countLearned += Saves.instance.getCountLearnedQuestionsWithDif(5 +5*chNum);
         // 500 words per chapter, so 250 learned gives a fill of 0.5.
-        cpi.progress.fillAmount = (float)countLearned / 500.0f;
+        cpi.progress.fillAmount = countLearned / 500.0f;
 
         // The pointer moves 1.2 px per word, so 500 words places it at x = 600.
         cpi.progressPointer.rectTransform.anchoredPosition = new Vector2(countLearned * 6.0f/5.0f, 0f);
@@ -276,7 +276,7 @@ public class Map : Window, IScrollDelegate {
             // Grid of five columns and ten rows per page, 120 px apart, starting 100 px below the
             // top. For example, i = 57 gives page 1, column 2 (x = 0), row 11 − 10 = 1, so y =
             // −(1.5 × 120) − 100 = −280.
-            Vector2 pos = new Vector2((i % 5 - 2) * 120, -((float)(i / 5 - scrollPage * 10) + 0.5f) * 120 - 100);
+            Vector2 pos = new Vector2((i % 5 - 2) * 120, -((i / 5 - scrollPage * 10) + 0.5f) * 120 - 100);
             lbImage.rectTransform.anchoredPosition = pos;
 
 

@@ -91,8 +91,7 @@ public class QuizWin : Window {
     }
 
     protected void showLoseWin() {
-        GameObject prefab = null;
-        prefab = WinManager.instance.getPrefab("Prefabs/Popups/failPopup");
+        GameObject prefab = WinManager.instance.getPrefab("Prefabs/Popups/failPopup");
         GameObject obj = Instantiate(prefab) as GameObject;
         if (!isWin) {
             obj.GetComponent<failPopup>().setTimeLost(time <= 0);
