@@ -512,12 +512,12 @@ public class ConfigManager
         return items;
     }
 
-    public List<ShopItem> getShopItemsForItemId(string type)
+    public List<ShopItem> getShopItemsForItemId(string itemId)
     {
         List<ShopItem> items = new List<ShopItem>();
         foreach (KeyValuePair<string, ShopItem> kvp in shopItems)
         {
-            if (kvp.Value.item_id.Equals(type))
+            if (kvp.Value.item_id.Equals(itemId))
             {
                 items.Add(kvp.Value);
             }

@@ -102,7 +102,7 @@ public class Map : Window, IScrollDelegate {
 
     void setInfoInBtn(int levelNumber, Button lbButton)
     {
-        Level lb = ConfigManager.instance.levels[levelNumber];
+        Level level = ConfigManager.instance.levels[levelNumber];
         // Buttons are refreshed many times. Clearing first stops click handlers from piling up and
         // starting a level more than once.
         lbButton.onClick.RemoveAllListeners();
@@ -163,7 +163,7 @@ public class Map : Window, IScrollDelegate {
         {
             Text percentLabel = lbButton.transform.FindChild("groupPercent").GetComponent<Text>();
             Text progressLabel = lbButton.transform.FindChild("groupProgress").GetComponent<Text>();
-            int countLearned = Saves.instance.getCountLearnedQuestionsWithDif(lb.questions_difficulty);
+            int countLearned = Saves.instance.getCountLearnedQuestionsWithDif(level.questions_difficulty);
             // Group progress is always shown out of 100.
             progressLabel.text = countLearned.ToString() + "/100";
             percentLabel.text = countLearned.ToString();

@@ -406,19 +406,19 @@ public class Saves  {
    
 
     //WordsLearned
-    public void addWordsLearned(int second)
+    public void addWordsLearned(int count)
     {
-        setWordsLearned(getWordsLearned() + second);
+        setWordsLearned(getWordsLearned() + count);
     }
-    public void setWordsLearned(int second)
+    public void setWordsLearned(int count)
     {
         if (userInfo.ContainsKey("WordsLearned"))
         {
-            userInfo["WordsLearned"] = (long)second;
+            userInfo["WordsLearned"] = (long)count;
         }
         else
         {
-            userInfo.Add("WordsLearned", (long)second);
+            userInfo.Add("WordsLearned", (long)count);
         }
     }
     public int getWordsLearned()
@@ -434,19 +434,19 @@ public class Saves  {
     }
 
     //SessionNumber
-    public void addSessionNumber(int second)
+    public void addSessionNumber(int count)
     {
-        setSessionNumber(getSessionNumber() + second);
+        setSessionNumber(getSessionNumber() + count);
     }
-    public void setSessionNumber(int second)
+    public void setSessionNumber(int count)
     {
         if (userInfo.ContainsKey("SessionNumber"))
         {
-            userInfo["SessionNumber"] = (long)second;
+            userInfo["SessionNumber"] = (long)count;
         }
         else
         {
-            userInfo.Add("SessionNumber", (long)second);
+            userInfo.Add("SessionNumber", (long)count);
         }
     }
     public int getSessionNumber()

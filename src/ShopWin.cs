@@ -87,9 +87,9 @@ public class ShopWin : Window
 
             // Two columns: even indexes sit at x=-152 and odd ones at x=152. Rows step 240 down
             // from -370, so i=3 lands at (152, -610).
-            int dX = i / 2;
+            int row = i / 2;
             int mult = i % 2 == 0 ? -1 : 1;
-            Vector2 pos = new Vector2(mult * 152, -dX *240  - 370);
+            Vector2 pos = new Vector2(mult * 152, -row *240  - 370);
             btn.image.rectTransform.anchoredPosition = pos;
 
             Text countLabel = itemObj.transform.Find("countLabel").GetComponent<Text>();
@@ -151,8 +151,8 @@ public class ShopWin : Window
             ProdactNameLabel.text = Localization.localize(shopItems[i].item_name);
 
             // Set on every pass, so the final height is one row more than the last item needs. For
-            // example, 5 items gives dX=2 and a height of 960.
-            scroll.rectTransform.sizeDelta = new Vector2(scroll.rectTransform.rect.width, (dX + 2) * 240 );
+            // example, 5 items gives row=2 and a height of 960.
+            scroll.rectTransform.sizeDelta = new Vector2(scroll.rectTransform.rect.width, (row + 2) * 240 );
         }
     }
 
