@@ -313,7 +313,7 @@ public class Saves  {
                     bool levelComliteOrNotEvent = false;
                     if (evI.event_type.Equals("task_event") && !old)
                     {
-                        for (int t = 0; t < 5; t++)
+                        for (int t = 0; t < evI.levelComplited.Length; t++)
                         {
                             if (!evI.levelComplited[t])
                             {
@@ -379,7 +379,7 @@ public class Saves  {
                     bool levelComliteOrNotEvent = false;
                     if (evI.event_type.Equals("task_event"))
                     {
-                        for (int t = 0; t < 5; t++)
+                        for (int t = 0; t < evI.levelComplited.Length; t++)
                         {
                             if (!evI.levelComplited[t])
                             {
@@ -917,7 +917,7 @@ public class Saves  {
         }
         else
         {
-            userInfo.Add(name, m ? 1L : 0L); ;
+            userInfo.Add(name, m ? 1L : 0L);
         }
     }
     public bool getNotifyOn()
