@@ -24,7 +24,7 @@ namespace UnityEngine {
         }
 
         public static T Instantiate<T>(T original) where T : Object {
-            return (T)(Object)Prefab.Instantiate(original);
+            return (T)Prefab.Instantiate(original);
         }
 
         public static void Destroy(Object obj) {
